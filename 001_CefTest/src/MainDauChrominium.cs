@@ -1,0 +1,284 @@
+using System;
+using System.Drawing;
+using System.IO.Pipes;
+using System.IO;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using CefSharp;
+using CefSharp.WinForms;
+
+namespace CefTest
+{
+    public partial class mainDauChrominium : Form
+    {
+        private ChromiumWebBrowser chromeBrowser;
+
+        private NamedPipeServerStream goingToPro;
+        private StreamReader pipeReaderToPro;
+        private StreamWriter pipeWriterToPro;
+        private int HTMLAutoOverflow;
+
+        private NamedPipeClientStream fromPro;
+        private StreamReader pipeReaderfromPro;
+        private StreamWriter pipeWriterfromPro;
+
+        private bool bUsePipes = true;
+        private bool running = true;
+
+        private string pipeName = "DAUCHROMEPIPE";
+        private string fromProName = "DAUPROPIPE";
+
+        private string windowName = "DAU";
+        private string cachePath = "";
+
+        private int wres = 1300;
+        private int hres = 800;
+
+        public bool ClosedByXButtonOrAltF4 { get; private set; }
+
+        public bool isSetSizeOnInit = false;
+
+        private const int SC_CLOSE = 0xF060;
+        private const int WM_SYSCOMMAND = 0x0112;
+
+        public mainDauChrominium(string[] args)
+        {
+            if(args.Length >= 2)
+            {
+                this.pipeName = args[0];
+                this.fromProName = args[0] + "X";
+
+                this.cachePath = args[1];
+
+                if(args.Length > 2)
+                    this.windowName = args[2];
+                
+                if(args.Length > 3)
+                {
+                    string[] sizes = args[3].Split('X');
+                    if(sizes.Length >= 2)
+                    {
+                        int.TryParse(sizes[0], out wres);
+                        int.TryParse(sizes[1], out hres);
+                        this.isSetSizeOnInit = true;
+                    }
+                }
+            }
+
+            InitializeComponent();
+        }
+
+        private void Form1_Load(object sender, EventArgs e)
+        {
+            this.Visible = false;
+
+            this.goingToPro = new NamedPipeServerStream(this.pipeName,
+                PipeDirection.InOut,
+                1,
+                PipeTransmissionMode.Message,
+                PipeOptions.Asynchronous);
+
+            this.pipeWriterToPro = new StreamWriter(this.goingToPro);
+            this.pipeReaderToPro = new StreamReader(this.goingToPro);
+
+            if(bUsePipes)
+                goingToPro.WaitForConnection();
+
+            var settings = new CefSettings();
+            if(!string.IsNullOrEmpty(this.cachePath))
+            {
+                settings.CachePath = this.cachePath;
+            }
+
+            if(this.isSetSizeOnInit)
+            {
+                this.SuspendLayout();
+                this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+                this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+                this.ClientSize = new System.Drawing.Size(wres, hres);
+                this.ResumeLayout();
+            }
+
+            Cef.EnableHighDPISupport();
+
+            // Initialize cef with the provided settings
+            Cef.Initialize(settings);
+
+            // Create a browser component
+            chromeBrowser = new ChromiumWebBrowser("");
+
+            chromeBrowser.JavascriptObjectRepository.Settings.LegacyBindingEnabled = true;
+            chromeBrowser.JavascriptObjectRepository.Register("external2", 
+                new DauChromeObject(this.goingToPro, this.pipeReaderToPro, this.pipeWriterToPro));
+
+            chromeBrowser.Left = 0;
+            chromeBrowser.Top = 0;
+            this.Controls.Add(chromeBrowser);
+            chromeBrowser.Dock = DockStyle.Fill;
+
+            chromeBrowser.KeyboardHandler = new DauKeyboardHandle();
+            chromeBrowser.LoadHandler = new DAULoadHandler(this.HTMLAutoOverflow, this);
+            chromeBrowser.DownloadHandler = new DownloadHandler(this);
+            chromeBrowser.IsBrowserInitializedChanged += handleInit;
+
+            this.Text = this.windowName;
+        }
+
+        private void handleInit(object sender, EventArgs e)
+        {
+            if (!bUsePipes)
+                chromeBrowser.Load("https://viewer.example");
+
+            Task task = new Task(() =>
+            {
+                this.fromPro = new NamedPipeClientStream(this.fromProName);
+                this.fromPro.Connect();
+
+                this.pipeWriterfromPro = new StreamWriter(this.fromPro);
+                this.pipeReaderfromPro = new StreamReader(this.fromPro);
+
+                while (this.running)
+                {
+                    string receive = this.pipeReaderfromPro.ReadLine();
+                    if(receive.StartsWith("NAVIGA:"))
+                    {
+                        chromeBrowser.Load(receive.Substring(7));
+                    }
+                    if(receive.StartsWith("EXECUTEJS:"))
+                    {
+                        var jsScript = receive.Substring(10);
+                        chromeBrowser.GetMainFrame().EvaluateScriptAsync(jsScript, "about:blank", 1);
+                    }
+                    if(receive.StartsWith("BRINGTOP:"))
+                    {
+                        this.TopMost = true;
+                        BringToFront();
+                        this.TopMost = false;
+                    }
+                    else if(receive.StartsWith("CLOSEME:"))
+                    {
+                        // close by pro, not by external
+                        ClosedByXButtonOrAltF4 = false;
+
+                        this.goingToPro.Close();
+                        this.fromPro.Close();
+                        Close();
+                        
+                    }
+                    else if(receive.StartsWith("CUSTOMCLOSE:"))
+                    {
+                        bool.TryParse(receive.Substring(12), out this.isCloseFromJs);
+                    }
+                    else if(receive.StartsWith("RESOLUTION:"))
+                    {
+                        try
+                        {
+                            var bytesToReceive = receive.Substring(11).Split('\t');
+                            this.HTMLAutoOverflow = Int32.Parse(bytesToReceive[0].Split('X')[2]);
+                            if(this.HTMLAutoOverflow == 1)
+                            {
+                                chromeBrowser.GetMainFrame().EvaluateScriptAsync("document.body.style.overflow = 'auto'", "about:blank", 1);
+                            }
+                        }
+                        catch (Exception) { }
+                    }
+                    this.pipeWriterfromPro.WriteLine("OK");
+                    this.pipeWriterfromPro.Flush();
+                }
+            });
+            task.Start();
+        }
+
+        public void sendDownloadUltimated(string percorso)
+        {
+            if (this.goingToPro == null || !this.goingToPro.IsConnected)
+            {
+            }
+            else
+            {
+                this.pipeWriterToPro.WriteLine("DAU:DOWNLOAD:"+percorso);
+                this.pipeWriterToPro.Flush();
+                string answer = this.pipeReaderToPro.ReadLine();
+            }
+        }
+
+        private void MainDauChrominium_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (ClosedByXButtonOrAltF4 && isCloseFromJs)
+            {
+                chromeBrowser.GetMainFrame().EvaluateScriptAsync("window.dispatchEvent(new CustomEvent('onclosebrowser', { detail: { name: 'close' } }));", "about:blank", 1);
+                e.Cancel = true;
+                return;
+            }
+
+            this.running = false;
+            if(this.goingToPro != null)
+            {
+                if (this.goingToPro.IsConnected)
+                {
+                    this.pipeWriterToPro.WriteLine("DAU:CLOSING");
+                    this.pipeWriterToPro.Flush();
+                    string answer = this.pipeReaderToPro.ReadLine();
+                }
+                this.goingToPro.Close();
+            }
+            if(this.fromPro != null)
+            {
+                this.fromPro.Close();
+            }
+
+
+        }
+
+        protected override void WndProc(ref Message msg)
+        {
+            if (msg.Msg == WM_SYSCOMMAND)
+            {
+                if (msg.WParam.ToInt32() == SC_CLOSE)
+                {
+                    ClosedByXButtonOrAltF4 = true;
+                }
+            }
+
+            base.WndProc(ref msg);
+        }
+
+        protected override void OnShown(EventArgs e)
+        {
+            ClosedByXButtonOrAltF4 = false;
+        }
+
+        private bool isCloseFromJs = false;
+
+        // classe accessibile in JS con oggetto external2
+        public class DauChromeObject
+        {
+            private NamedPipeServerStream pipeServerFromPro;
+            private StreamReader pipeReaderFromPro;
+            private StreamWriter pipeWriterFromPro;
+
+            public DauChromeObject(NamedPipeServerStream _pipeServer, StreamReader _pipeReader, StreamWriter _pipeWriter)
+            {
+                this.pipeServerFromPro = _pipeServer;
+                this.pipeReaderFromPro = _pipeReader;
+                this.pipeWriterFromPro = _pipeWriter;
+            }
+
+            public string Comunica(string msg)
+            {
+                if (this.pipeServerFromPro != null && this.pipeServerFromPro.IsConnected)
+                {
+                    this.pipeWriterFromPro.WriteLine(msg.Replace("\n", "\x02"));
+                    this.pipeWriterFromPro.Flush();
+                    string answer = this.pipeReaderFromPro.ReadLine();
+                    if (!string.IsNullOrEmpty(answer))
+                    {
+                        return answer;
+                    }
+                }
+
+                return "";
+            }
+        }
+    }
+}
