@@ -75,7 +75,7 @@ namespace CefTest
             this.goingToPro = new NamedPipeServerStream(this.pipeName,
                 PipeDirection.InOut,
                 1,
-                PipeTransmissionMode.Message,
+                PipeTransmissionMode.Byte,
                 PipeOptions.Asynchronous);
 
             this.pipeWriterToPro = new StreamWriter(this.goingToPro);

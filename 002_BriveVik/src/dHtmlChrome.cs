@@ -24,6 +24,9 @@ namespace BriveVik
         {
             InitializeComponent();
             WB.Visible = true;
+            WB.FrameLoadEnd += OnFrameLoadEnd;
+            WB.JavascriptObjectRepository.Settings.LegacyBindingEnabled = true;
+            WB.JavascriptObjectRepository.Register("external2", this);
 
         }
 
@@ -159,7 +162,7 @@ namespace BriveVik
         {
             try
             {
-                WB.Refresh();
+                WB.Reload();
             }
             catch (Exception e)
             {

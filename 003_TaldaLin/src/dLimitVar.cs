@@ -8,7 +8,7 @@ using System.Text;
 /// A set of allowed options for one variant, keyed by upper-cased option code; each option carries
 /// its own level (type), order and date window.
 /// </summary>
-public class dLimitVar : IDauXML, ICloneable {
+public class dLimitVar : IZalsalinXML, ICloneable {
   public string cod;
   /// <summary>
   /// True when no option is valid at the date last applied by checktype, even if opz still holds
