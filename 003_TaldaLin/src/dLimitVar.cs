@@ -75,7 +75,7 @@ public class dLimitVar : IZalsalinXML, ICloneable {
 
     cod = reader.GetAttribute("cod");
     string s = B.fromXmlStr(reader.ReadElementContentAsString());
-    fromString(s);
+    fromString(s, cod);
 
     return true;
   }
@@ -121,9 +121,9 @@ public class dLimitVar : IZalsalinXML, ICloneable {
   /// order between d1 and d4, only the outer pair is kept.
   /// </summary>
   public void fromString(string s, int date, string xcod = "") {
-    cod = xcod;
     string[] rows = s.Split('\n');
     Azzera();
+    cod = xcod;
     int order = 0;
 
     for (int k = 0; k < rows.Length; k++) {

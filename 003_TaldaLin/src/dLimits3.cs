@@ -91,7 +91,7 @@ public class dLimits3 {
 
   /// <summary>
   /// s1 lists the keys now counted as loaded, even those with no rules in data. Each option is
-  /// keyed by its second ';' field, and a later entry with the same cod replaces the earlier one.
+  /// keyed by the text before its first ';', and a later entry with the same cod replaces the earlier one.
   /// </summary>
   public void AddLimits(string s1, string data) {
     string[] ss = s1.Split('\n');

@@ -19,15 +19,13 @@ namespace DalleLor.Converters
         public static double fromCubicInchesTomm2(double value)
         {
             /* Pollici cubi a mm cubi ***************************************/
-            double Cubic_Inch_To_Cubic_Millimeter = 16.3871;            
-            // One cubic inch is 16387.064 mm³, so this factor matches cubic centimetres rather
-            // than cubic millimetres; the companion method divides by the same value.
+            double Cubic_Inch_To_Cubic_Millimeter = 16387.064;
             return value * Cubic_Inch_To_Cubic_Millimeter;
         }
         public static double frommm3ToCubicInches(double value)
         {
          /* millimetri cubi a pollici cubi ***************************************/
-            double Cubic_Inch_To_Cubic_Millimeter = 16.3871;
+            double Cubic_Inch_To_Cubic_Millimeter = 16387.064;
             return value / Cubic_Inch_To_Cubic_Millimeter;
         }
 
