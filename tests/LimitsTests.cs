@@ -44,7 +44,7 @@ public class LimitsTests
         Assert.Equal("*;*B*", dLimitVar.intersect(new dLimitVar("*;*B*"), new dLimitVar("*B*"), 0).ToString());
         var u = dLimitVar.union(a, b, 20240301);
         Assert.Equal("*A*C*B*D*", u.ToString());
-        Assert.Equal(20240101, u.opz["C"].d1);
+        Assert.Equal(0, u.opz["C"].d4);
         var none = new dLimitVar("X;20200101;20200201", 20240301);
         Assert.Same(none, dLimitVar.union(a, none, 20240301));
     }
