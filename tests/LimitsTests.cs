@@ -42,6 +42,9 @@ public class LimitsTests
         Assert.Equal("K", dLimitVar.intersect(a, b, 20240301).cod);
         Assert.Same(a, dLimitVar.intersect(a, null, 20240301));
         Assert.Equal("*;*B*", dLimitVar.intersect(new dLimitVar("*;*B*"), new dLimitVar("*B*"), 0).ToString());
+        var common = dLimitVar.intersect(new dLimitVar("C;20240101;20240301", 20240215), new dLimitVar("C;20240201;20240401", 20240215), 20240215);
+        Assert.Equal(new[] { 20240201, 20240301 }, new[] { common.opz["C"].d1, common.opz["C"].d4 });
+        Assert.True(dLimitVar.intersect(new dLimitVar("C;20240101;20240201", 20240115), new dLimitVar("C;20240301;20240401", 20240115), 20240115).empty);
         var u = dLimitVar.union(a, b, 20240301);
         Assert.Equal("*A*C*B*D*", u.ToString());
         Assert.Equal(0, u.opz["C"].d4);
