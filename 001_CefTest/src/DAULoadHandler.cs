@@ -8,12 +8,10 @@ namespace CefTest
     public class DAULoadHandler : ILoadHandler
     {
         private int HTMLAutoOverflow;
-        private mainDauChrominium form;
 
         public DAULoadHandler(int HTMLAutoOverflow, mainDauChrominium form)
         {
             this.HTMLAutoOverflow = HTMLAutoOverflow;
-            this.form = form;
         }
 
         public void OnFrameLoadEnd(IWebBrowser chromiumWebBrowser, FrameLoadEndEventArgs frameLoadEndArgs)

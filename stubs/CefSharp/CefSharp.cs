@@ -19,8 +19,6 @@ namespace CefSharp
 
 	public static class Cef
 	{
-		public static bool IsInitialized { get; private set; }
-
 		public static void EnableHighDPISupport()
 		{
 		}
@@ -28,7 +26,6 @@ namespace CefSharp
 		public static bool Initialize(CefSettings settings)
 		{
 			if (!string.IsNullOrEmpty(settings.CachePath)) Directory.CreateDirectory(settings.CachePath);
-			IsInitialized = true;
 			return true;
 		}
 	}
@@ -51,7 +48,6 @@ namespace CefSharp
 	{
 		public bool Success { get; set; }
 		public string Message { get; set; }
-		public object Result { get; set; }
 	}
 
 	public interface IFrame
@@ -81,18 +77,14 @@ namespace CefSharp
 
 	public class FrameLoadEndEventArgs : EventArgs
 	{
-		public FrameLoadEndEventArgs(IBrowser browser, IFrame frame, int httpStatusCode)
+		public FrameLoadEndEventArgs(IFrame frame)
 		{
-			Browser = browser;
 			Frame = frame;
 			Url = frame.Url;
-			HttpStatusCode = httpStatusCode;
 		}
 
-		public IBrowser Browser { get; private set; }
 		public IFrame Frame { get; private set; }
 		public string Url { get; private set; }
-		public int HttpStatusCode { get; private set; }
 	}
 
 	public class FrameLoadStartEventArgs : EventArgs { }
@@ -123,11 +115,7 @@ namespace CefSharp
 		public string Url { get; set; }
 		public string SuggestedFileName { get; set; }
 		public string FullPath { get; set; }
-		public long TotalBytes { get; set; }
-		public long ReceivedBytes { get; set; }
-		public bool IsInProgress { get; set; }
 		public bool IsComplete { get; set; }
-		public bool IsCancelled { get; set; }
 	}
 
 	public interface IBeforeDownloadCallback
@@ -262,7 +250,7 @@ namespace CefSharp.WinForms
 		{
 			Address = url;
 			Invalidate();
-			var args = new FrameLoadEndEventArgs(browser, browser.MainFrame, 200);
+			var args = new FrameLoadEndEventArgs(browser.MainFrame);
 			if (FrameLoadEnd != null) FrameLoadEnd(this, args);
 			if (LoadHandler != null) LoadHandler.OnFrameLoadEnd(this, args);
 		}
@@ -270,14 +258,13 @@ namespace CefSharp.WinForms
 		void Download(Uri uri)
 		{
 			if (DownloadHandler == null) return;
-			var item = new DownloadItem { Url = uri.AbsoluteUri, SuggestedFileName = Path.GetFileName(uri.LocalPath), TotalBytes = new FileInfo(uri.LocalPath).Length };
+			var item = new DownloadItem { Url = uri.AbsoluteUri, SuggestedFileName = Path.GetFileName(uri.LocalPath) };
 			var callback = new Callback();
 			DownloadHandler.OnBeforeDownload(this, browser, item, callback);
 			if (callback.path == null) return;
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(callback.path)));
 			File.Copy(uri.LocalPath, callback.path, true);
 			item.FullPath = Path.GetFullPath(callback.path);
-			item.ReceivedBytes = item.TotalBytes;
 			item.IsComplete = true;
 			DownloadHandler.OnDownloadUpdated(this, browser, item, callback);
 		}

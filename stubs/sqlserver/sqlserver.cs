@@ -88,7 +88,8 @@ static class SqlServerStandIn
 	static void Send(Stream s, byte[] data)
 	{
 		byte id = 1;
-		for (int at = 0; at == 0 || at < data.Length; id++) {
+		int at = 0;
+		do {
 			int n = Math.Min(PacketSize - 8, data.Length - at);
 			bool last = at + n >= data.Length;
 			var packet = new byte[n + 8];
@@ -96,12 +97,11 @@ static class SqlServerStandIn
 			packet[1] = (byte)(last ? 1 : 0);
 			packet[2] = (byte)((n + 8) >> 8);
 			packet[3] = (byte)(n + 8);
-			packet[6] = id;
+			packet[6] = id++;
 			Array.Copy(data, at, packet, 8, n);
 			s.Write(packet, 0, packet.Length);
 			at += n;
-			if (last) break;
-		}
+		} while (at < data.Length);
 	}
 
 	static void PreLogin(Tokens w)
