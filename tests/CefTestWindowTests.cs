@@ -111,6 +111,12 @@ public class CefTestWindowTests
             Assert.Single(w.Scripts);
             Assert.Equal("OK", w.Send("RESOLUTION:800X600X1\tmore"));
             Assert.Equal("document.body.style.overflow = 'auto'", w.Scripts[1]);
+            Assert.Equal("OK", w.Send("NAVIGA:http://example.test/next.html"));
+            Assert.Equal(3, w.Scripts.Length);
+            Assert.Equal("document.body.style.overflow = 'auto'", w.Scripts[2]);
+            Assert.Equal("OK", w.Send("RESOLUTION:800X600X0"));
+            Assert.Equal("OK", w.Send("NAVIGA:http://example.test/last.html"));
+            Assert.Equal(3, w.Scripts.Length);
             Assert.Equal("OK", w.Send("UNKNOWN:"));
         }
     }

@@ -46,6 +46,13 @@ public class CollectionsTests
         var d = new ZalsalinCollNet();
         d.FillJson(c.ToJson());
         Assert.Equal(c.Dump(), d.Dump());
+
+        var e = new ZalsalinCollNet();
+        e.FillJson("{\"Colour\":\"red\",\"SIZE\":\"L\",\"when\":\"2024-01-02T03:04:05Z\"}");
+        Assert.Equal("red", e.Var("colour"));
+        Assert.Equal("red", e["Colour"]);
+        Assert.Equal("L", e.Var("SIZE"));
+        Assert.Equal("2024-01-02T03:04:05Z", e["when"]);
     }
 
     [Fact]

@@ -25,9 +25,18 @@ public class ConvertersCryptoTests
     [Fact]
     public void InchFractionsSnapToSixtyFourths()
     {
-        Assert.Equal("2 1/2", 63.5.Mis2str(TipiMisura.FeetInchesAndFraction));
-        Assert.Equal("2", 50.8.Mis2str(TipiMisura.FeetInchesAndFraction));
-        Assert.Equal("0 19/64", (0.3 * 25.4).Mis2str(TipiMisura.FeetInchesAndFraction));
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        try {
+            foreach (var name in new[] { "", "it-IT" }) {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(name);
+                Assert.Equal("2 1/2", 63.5.Mis2str(TipiMisura.FeetInchesAndFraction));
+                Assert.Equal("2", 50.8.Mis2str(TipiMisura.FeetInchesAndFraction));
+                Assert.Equal("0 19/64", (0.3 * 25.4).Mis2str(TipiMisura.FeetInchesAndFraction));
+            }
+        }
+        finally {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
     }
 
     [Fact]

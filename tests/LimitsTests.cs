@@ -50,6 +50,10 @@ public class LimitsTests
         Assert.Equal(0, u.opz["C"].d4);
         var none = new dLimitVar("X;20200101;20200201", 20240301);
         Assert.Same(none, dLimitVar.union(a, none, 20240301));
+        var oak = dLimitVar.union(new dLimitVar("OAK;20240101;20240301;20240601;20241231\nASH", 20240315), new dLimitVar("*OAK*ASH*"), 20240315);
+        Assert.Equal("*OAK*ASH*", dLimitVar.intersect(oak, new dLimitVar("*OAK*ASH*"), 20240315).ToString());
+        oak.checktype(20250301);
+        Assert.Equal("*OAK*ASH*", oak.ToString());
     }
 
     [Fact]

@@ -182,6 +182,10 @@ public class OrderTests
         Assert.True(imp.deserializeJson("{\"ID\":1,\"other\":2,\"rows\":[{\"a\":1,\"erp2\":2,\"jobx\":3}]}", 1));
         Assert.Equal("ID:1" + Environment.NewLine, imp.Head[0]);
         Assert.Equal("a:1" + Environment.NewLine, imp.Row[0]);
+        var dated = new Importer();
+        Assert.True(dated.deserializeJson("{\"data\":\"2024-03-05T10:00:00\",\"rows\":[{\"when\":\"2024-01-02T03:04:05Z\"}]}", 1));
+        Assert.Equal("data:2024-03-05T10:00:00" + Environment.NewLine, dated.Head[0]);
+        Assert.Equal("when:2024-01-02T03:04:05Z" + Environment.NewLine, dated.Row[0]);
         Assert.False(imp.deserializeJson("{\"id\":2}", 1));
         Assert.False(new Importer().deserializeJson("[1,2]", 1));
         Assert.False(new Importer().deserializeJson("", 1));

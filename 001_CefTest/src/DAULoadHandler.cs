@@ -3,20 +3,21 @@ using CefSharp;
 namespace CefTest
 {
     /// <summary>
-    /// With HTMLAutoOverflow 1, each main-frame load ends with the page's overflow set to auto.
+    /// While the form's HTMLAutoOverflow is 1 (set by RESOLUTION), each main-frame load ends with
+    /// the page's overflow set to auto.
     /// </summary>
     public class DAULoadHandler : ILoadHandler
     {
-        private int HTMLAutoOverflow;
+        private mainDauChrominium form;
 
         public DAULoadHandler(int HTMLAutoOverflow, mainDauChrominium form)
         {
-            this.HTMLAutoOverflow = HTMLAutoOverflow;
+            this.form = form;
         }
 
         public void OnFrameLoadEnd(IWebBrowser chromiumWebBrowser, FrameLoadEndEventArgs frameLoadEndArgs)
         {
-            if (frameLoadEndArgs.Frame.IsMain && this.HTMLAutoOverflow == 1)
+            if (frameLoadEndArgs.Frame.IsMain && form.HTMLAutoOverflow == 1)
                 frameLoadEndArgs.Frame.EvaluateScriptAsync("document.body.style.overflow = 'auto'", "about:blank", 1);
         }
 

@@ -16,7 +16,7 @@ namespace CefTest
         private NamedPipeServerStream goingToPro;
         private StreamReader pipeReaderToPro;
         private StreamWriter pipeWriterToPro;
-        private int HTMLAutoOverflow;
+        internal int HTMLAutoOverflow;
 
         private NamedPipeClientStream fromPro;
         private StreamReader pipeReaderfromPro;

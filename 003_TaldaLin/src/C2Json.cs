@@ -20,7 +20,13 @@ public static class C2Json {
 	/// Objects come back as Dictionary&lt;string, object&gt;, arrays as List&lt;object&gt;.
 	/// </summary>
 	public static object Parse(string s) {
-		return Plain(JToken.Parse(s));
+		return Plain(Read(s));
+	}
+
+	// Dates stay the text that the JSON holds.
+	static JToken Read(string s) {
+		using (var r = new JsonTextReader(new System.IO.StringReader(s)) { DateParseHandling = DateParseHandling.None })
+			return JToken.ReadFrom(r);
 	}
 
 	static object Plain(JToken t) {
@@ -35,11 +41,11 @@ public static class C2Json {
 	}
 
 	/// <summary>
-	/// Puts each property of a JSON object into d as text.
+	/// Puts each property of a JSON object into d as text, keyed upper-cased and trimmed.
 	/// </summary>
 	public static void fillZalsalinColl(Dictionary<string, string> d, string json) {
-		foreach (var p in JObject.Parse(json).Properties()) {
-			d[p.Name] = p.Value.Type == JTokenType.String ? (string)p.Value : p.Value.ToString(Formatting.None);
+		foreach (var p in ((JObject)Read(json)).Properties()) {
+			d[p.Name.ToUpper().Trim()] = p.Value.Type == JTokenType.String ? (string)p.Value : p.Value.ToString(Formatting.None);
 		}
 	}
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One option of a dLimitVar: its level (type 1, 2 or 3; 0 = not valid), its order and a date
-/// window d1 &lt;= d2 &lt;= d3 &lt;= d4 as yyyymmdd (all zero = no window).
+/// window d1 &lt;= d2 &lt;= d3 &lt;= d4 as yyyymmdd (d1 and d4 zero = no window).
 /// </summary>
 public class dLimitOpz {
   public int type;
@@ -35,7 +35,7 @@ public class dLimitOpz {
     valid = o.valid;
   }
 
-  bool dated { get { return d1 != 0 || d2 != 0 || d3 != 0 || d4 != 0; } }
+  bool dated { get { return d1 != 0 || d4 != 0; } }
 
   /// <summary>
   /// Outside [d1, d4) the option is not valid; inside it is on level 2 before d2, level 3 from d3

@@ -7,6 +7,8 @@
  *  - drBOOLCheck: whether the boolean library file exists; drBOOLGetMeshInfo: an empty mesh.
  * Built by the README's build command as libdausupport.so, the name Mono loads for it.
  */
+#define _GNU_SOURCE
+#include <locale.h>
 #include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
@@ -17,9 +19,12 @@ typedef struct { int npaths; path *paths; } shape;
 static shape *shapes;
 static int nshapes;
 
+/* numbers come with '.' decimals whatever locale the process runs in */
 double drCalcola(const char *text)
 {
-	return strtod(text, NULL);
+	static locale_t c;
+	if (!c) c = newlocale(LC_ALL_MASK, "C", (locale_t)0);
+	return strtod_l(text, NULL, c);
 }
 
 int drCreaSagoma(void)

@@ -24,6 +24,9 @@ static class Pro
 
 		var commands = new NamedPipeServerStream(pipe + "X", PipeDirection.InOut, 1, PipeTransmissionMode.Byte);
 		var window = Process.Start(new ProcessStartInfo(Path.GetFullPath(args[0]), string.Format("\"{0}\" \"{1}\" \"{2}\" {3}", pipe, cache, title, size)) { UseShellExecute = false });
+		// ends when the window's program has ended, even while waiting for a line to be typed
+		window.EnableRaisingEvents = true;
+		window.Exited += (sender, e) => Environment.Exit(0);
 
 		var messages = new NamedPipeClientStream(".", pipe, PipeDirection.InOut);
 		messages.Connect(30000);
@@ -46,7 +49,9 @@ static class Pro
 		while (!window.HasExited && (command = Console.ReadLine()) != null) {
 			writer.WriteLine(command);
 			writer.Flush();
-			Console.WriteLine("answer: " + reader.ReadLine());
+			string answer = reader.ReadLine();
+			if (answer == null) break; // CLOSEME: closes the pipes without an answer
+			Console.WriteLine("answer: " + answer);
 		}
 		window.WaitForExit();
 		return 0;

@@ -103,7 +103,7 @@ namespace DalleLor
             }
             double ris = 0;
             // If the text does not parse, the result stays 0.
-            Double.TryParse(str2, out ris);
+            Double.TryParse(str2, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out ris);
             return ris;
         }
         private static string removeAt(string s, int i)
@@ -113,7 +113,7 @@ namespace DalleLor
         }
         private static int digits_after_period(double x)
         {
-            string xString = x.ToString();
+            string xString = x.ToString(System.Globalization.CultureInfo.InvariantCulture);
             int posOfPeriod = xString.IndexOf('.');
             int digitsAfterPeriod = (xString.Length - posOfPeriod) - 1;
             return digitsAfterPeriod;
