@@ -46,7 +46,7 @@ static class Pro
 		var writer = new StreamWriter(commands);
 		Console.WriteLine("ready");
 		string command;
-		while (!window.HasExited && (command = Console.ReadLine()) != null) {
+		while ((command = Console.ReadLine()) != null) {
 			writer.WriteLine(command);
 			writer.Flush();
 			string answer = reader.ReadLine();
