@@ -15,6 +15,7 @@ public class ConvertersCryptoTests
         Assert.Equal("12.35", 123.456.Mis2str(TipiMisura.Centimeters, 2));
         Assert.Equal("1", 16387.064.Mis2str(TipiMisura.CubicInches));
         Assert.Equal("22", 10.0.Mis2str(TipiMisura.Pounds, 0));
+        Assert.Equal("2", 2e9.Mis2str(TipiMisura.CubicMeters));
         Assert.Equal(1500, Zalsalin_Converters.str2mis("1.5", TipiMisura.Meters));
         Assert.Equal(0, Zalsalin_Converters.str2mis("abc", TipiMisura.Millimiters));
         Assert.Equal(TipiMisura.CubicInches, Zalsalin_Converters.getMeasure("ci"));

@@ -154,6 +154,10 @@ public class GeometryTests
         Assert.Equal(3, f.fori[0].p.Count);
         Assert.Equal(4, f.fori[1].p.Count);
         Near(P(6, 5), f.fori[1].p[0]);
+        var lone = vFace1.FromString3Cad("0,0,F,2,2,4,2");
+        Assert.Single(lone.f.p);
+        Assert.Equal(2, lone.fori[0].p.Count);
+        Near(P(2, 2), lone.fori[0].p[0]);
     }
 
     [Fact]
@@ -218,6 +222,10 @@ public class GeometryTests
         Assert.Equal(f.dump(), vFace1.ReadFromEngine(id).dump());
         Assert.NotEqual(id, vFace1.FromString3Cad("1,1").WriteToEngine());
         Assert.Empty(vFace1.ReadFromEngine(-5).f.p);
+        var empty = vFace1.FromString3Cad("FO");
+        var back = vFace1.ReadFromEngine(empty.WriteToEngine());
+        Assert.Empty(back.f.p);
+        Assert.Empty(Assert.Single(back.fori).p);
     }
 
     [Fact]

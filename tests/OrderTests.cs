@@ -116,6 +116,7 @@ public class OrderTests
         Assert.Equal(2, im.GetWarningsCount());
         Assert.Equal("Soft", im.GetWarnings(1).description);
         Assert.Equal("red", im.getCustomerFields("color"));
+        Assert.Equal("", im.getCustomerFields());
 
         var env = im.GetEnvWall();
         Assert.Equal(2, im.GetEnvWallChildCount(env));
@@ -156,6 +157,11 @@ public class OrderTests
         Assert.Equal(0, w.level);
         Assert.Equal("", w.description);
         Assert.Empty(im.GetWallsVector());
+        Assert.Equal(0, im.GetHistoryCount());
+        im.GetHistory(0);
+        Assert.Equal(0, im.GetModelsCount());
+        Assert.Equal(0, im.GetWarningsCount());
+        Assert.Equal("", im.getCustomerFields("color"));
     }
 
     [Fact]
@@ -186,7 +192,9 @@ public class OrderTests
         Assert.True(dated.deserializeJson("{\"data\":\"2024-03-05T10:00:00\",\"rows\":[{\"when\":\"2024-01-02T03:04:05Z\"}]}", 1));
         Assert.Equal("data:2024-03-05T10:00:00" + Environment.NewLine, dated.Head[0]);
         Assert.Equal("when:2024-01-02T03:04:05Z" + Environment.NewLine, dated.Row[0]);
-        Assert.False(imp.deserializeJson("{\"id\":2}", 1));
+        Assert.True(imp.deserializeJson("{\"id\":2}", 1));
+        Assert.Equal("id:2" + Environment.NewLine, imp.Head.Single());
+        Assert.Equal(0, imp.nRow);
         Assert.False(new Importer().deserializeJson("[1,2]", 1));
         Assert.False(new Importer().deserializeJson("", 1));
         Assert.False(new Importer().deserializeJson("{\"delivery\":{\"des\":\"x\"}}", 1));

@@ -140,7 +140,7 @@ namespace DalleLor
             double GCD = gcd2(numerator_unROUNDED, denom_nume,approximatedVersion);
             double numerator = Math.Round(numerator_unROUNDED / GCD);
             double denominator = Math.Round(denom_nume / GCD);
-            string WholeNumStr = N_trunc.ToString() ?? "";
+            string WholeNumStr = (res < 0 ? "-" : "") + N_trunc.ToString();
             // A whole value prints only the integer part, for example "2" instead of "2 0/1".
             if (numerator!=0)
                 WholeNumStr += " " + numerator.ToString() + "/" + denominator.ToString();
@@ -150,7 +150,8 @@ namespace DalleLor
 
         /// <summary>
         /// Converts millimetres to inches at 25.4 mm per inch, for example 50.8 mm gives 2 inches,
-        /// and splits the result into whole feet and remaining inches.
+        /// as decimal inches, inches with a fraction, and whole feet with the remaining inches
+        /// (for example 1' 3.5").
         /// </summary>
         public static InchResult mis2inches(double value_mm)
         {
@@ -161,7 +162,7 @@ namespace DalleLor
             string inchesFraction = dec2frac(inches.ToString() ?? ""); 
             double numFeet = Math.Floor(inches / 12);
             double restInch = roundresult(inches - numFeet * 12);
-            return new InchResult(numFeet.ToString() ?? "", inchesFraction, restInch.ToString() ?? "");
+            return new InchResult(inchesFixed.ToString(), inchesFraction, numFeet.ToString() + "' " + restInch.ToString() + "\"");
         }
 
     }

@@ -104,7 +104,7 @@ namespace LanraTo {
 						ff.fori.Add(p);
 						// When F is joined to more text, j-- cancels the loop increment, so the
 						// rest of the token, as taken by Mid(2, -1), is parsed again as a command.
-						if (alis[j]  != "FO") {
+						if (alis[j].Length > 1 && alis[j]  != "FO") {
 							alis[j] = alis[j].Mid(2, -1);
 							j--;
 						}
@@ -222,8 +222,9 @@ namespace LanraTo {
 		public static vFace1 CreateFromFont(char ff, System.Drawing.FontFamily fam, float scala) {
 			vFace1 ret = new vFace1();
 			string s = ff.ToString();
-			var pp = new GraphicsPath();
-			pp.AddString(ff.ToString(), fam, 0, scala, new System.Drawing.Point(0, 0), new System.Drawing.StringFormat());
+			using var pp = new GraphicsPath();
+			using var sf = new System.Drawing.StringFormat();
+			pp.AddString(ff.ToString(), fam, 0, scala, new System.Drawing.Point(0, 0), sf);
 			ret.Azzera();
 			vFace0 cc = new vFace0();
 			for (int j = 0; j < pp.PathPoints.Length; j++) {
@@ -288,7 +289,7 @@ namespace LanraTo {
 					vec2[] pt = new vec2[np];
 					// The engine fills the vec2 array as consecutive x,y floats starting from the
 					// first element.
-					Q.drGetPuntiSagoma(id, j, ref pt[0].x);
+					if (np > 0) Q.drGetPuntiSagoma(id, j, ref pt[0].x);
 					if(j == 0) {
 						v.f.add(pt);
 					} else {
@@ -305,8 +306,9 @@ namespace LanraTo {
 		public int WriteToEngine() {
 			int id = Q.drCreaSagoma();
 			vec2[] tmp = f.p.ToArray();
-			float[] x = new float[tmp.Length];
-			float[] y = new float[tmp.Length];
+			// At least one element, so an empty outline or hole still has a first element to pass.
+			float[] x = new float[Math.Max(tmp.Length, 1)];
+			float[] y = new float[Math.Max(tmp.Length, 1)];
 			for(int j = 0;j < tmp.Length; j++) {
 				x[j] = tmp[j].x;
 				y[j] = tmp[j].y;
@@ -315,8 +317,8 @@ namespace LanraTo {
 			Q.drAddPuntiSagoma(id, 0, tmp.Length, ref x[0], ref y[0]);
 			foreach (var ff in fori) {
 				tmp = ff.p.ToArray();
-				x = new float[tmp.Length];
-				y = new float[tmp.Length];
+				x = new float[Math.Max(tmp.Length, 1)];
+				y = new float[Math.Max(tmp.Length, 1)];
 				for (int j = 0; j < tmp.Length; j++) {
 					x[j] = tmp[j].x;
 					y[j] = tmp[j].y;

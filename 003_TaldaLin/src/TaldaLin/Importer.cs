@@ -31,6 +31,9 @@ namespace TaldaLin
         {
             try
             {
+                // Each call replaces what an earlier call read.
+                _head.Clear();
+                _row.Clear();
                 string js = "";
                 switch (modo)
                 {
@@ -54,7 +57,6 @@ namespace TaldaLin
                     Dictionary<string, object> projectFile = C2Json.Parse(js) as Dictionary<string, object>;
                     if (projectFile == null) throw new Exception("invalid project file");
 
-                    // Results accumulate across calls: nothing clears _head or _row first.
                     addHead(_head, projectFile);
 
                     if (projectFile.ContainsKey("rows"))
@@ -67,6 +69,9 @@ namespace TaldaLin
             }
             catch (Exception)
             {
+                // A failed import keeps nothing, not even the header read before the failure.
+                _head.Clear();
+                _row.Clear();
                 return false;
             }
         }
@@ -111,7 +116,7 @@ namespace TaldaLin
                             // History, delivery and warnings must have the expected shapes; a null
                             // or differently typed value throws here and makes deserializeJson
                             // return false.
-                            var h = pr["history"] as List<object>;
+                            var h = pr[key] as List<object>;
                             if (h.Count > 0)
                             {
                                 // Only the first history entry and its first model are read; later
@@ -152,7 +157,7 @@ namespace TaldaLin
                         break;
                     case "delivery":
                         {
-                            var d = pr["delivery"] as Dictionary<string, object>;
+                            var d = pr[key] as Dictionary<string, object>;
                             if (d.Count > 0)
                             {
                                 // A delivery object without "cod" throws KeyNotFoundException.
@@ -164,7 +169,7 @@ namespace TaldaLin
                         break;
                     case "warnings":
                         {
-                            List<object> warnings = pr["warnings"] as List<object>;
+                            List<object> warnings = pr[key] as List<object>;
                             if (warnings != null)
                             {
                                 string s = "";
@@ -191,8 +196,7 @@ namespace TaldaLin
                 }
 
             }
-            // n is always 1 here, so a second successful call on the same instance throws on the
-            // duplicate key and returns false, though the rows are never added.
+            // One header per call, keyed "1".
             int n = 0;
             n++;
             _head.Add(n.ToString(), sb.ToString());
@@ -209,8 +213,7 @@ namespace TaldaLin
                 var rows = pr["rows"] as List<object>;
                 if (rows != null)
                 {
-                    // Numbering restarts at 1 per call, so importing rows twice on one instance
-                    // fails on the duplicate key.
+                    // Numbering starts at 1 on each call.
                     int n = 0;
                     foreach (object row in rows)
                     {

@@ -413,7 +413,7 @@ namespace TaldaLin {
 
         public DalleLor.DataStructures.jTreeWallItem CreateChildWallItem(int GUID, string desc, DalleLor.DataStructures.jxRuleRef ruleRef, float px, float py, float pz, float axz, float Width, float Height, float Depth) {
             BaseMath.pt3 position = new BaseMath.pt3(px, py, pz);
-            DalleLor.DataStructures.jTreeWallItem WallItem = new DalleLor.DataStructures.jTreeWallItem(new List<DalleLor.DataStructures.jTreeBaseData>(), GUID, desc, ruleRef, null, new DalleLor.DataStructures.jTreeLayer(DalleLor.DataStructures.jTreeDefaultLayer.wall), false, 0f, position, Width, Height, Depth);
+            DalleLor.DataStructures.jTreeWallItem WallItem = new DalleLor.DataStructures.jTreeWallItem(new List<DalleLor.DataStructures.jTreeBaseData>(), GUID, desc, ruleRef, null, new DalleLor.DataStructures.jTreeLayer(DalleLor.DataStructures.jTreeDefaultLayer.wall), false, axz, position, Width, Height, Depth);
             return (WallItem);
         }
 

@@ -39,15 +39,16 @@ namespace TaldaLin
         public string getCustomerFields(string fieldName = "")
         {
             // The customer fields are round-tripped through JSON into an ExpandoObject so that
-            // they can be looked up by field name as key/value pairs.
+            // they can be looked up by field name as key/value pairs. A missing field, or one
+            // without a value, gives "".
             string oJson = JsonConvert.SerializeObject(jxOrder.customerFields);
             ExpandoObject MyCustomerFields = JsonConvert.DeserializeObject<ExpandoObject>(oJson);
-            string filedValue = MyCustomerFields.FirstOrDefault(x => x.Key == fieldName).Value.ToString();
+            string filedValue = MyCustomerFields?.FirstOrDefault(x => x.Key == fieldName).Value?.ToString() ?? "";
             return filedValue;
         }
         public int GetHistoryCount()
         {
-            return jxOrder.history.Count;
+            return jxOrder.history?.Count ?? 0;
         }
 
         public jPrjHistory GetHistory(int ind)
@@ -69,7 +70,7 @@ namespace TaldaLin
 
         public int GetModelsCount()
         {
-            return jxHistory.models.Count;
+            return jxHistory.models?.Count ?? 0;
         }
         public jPrjHistory.jModels GetModels(int ind)
         {
@@ -93,7 +94,7 @@ namespace TaldaLin
 
         public int GetorderaddressCount()
         {
-            return jxOrder.orderaddress.Count;
+            return jxOrder.orderaddress?.Count ?? 0;
         }
         public jPrjAddress Orderaddress(int Ind)
         {
@@ -115,7 +116,7 @@ namespace TaldaLin
         }
         public int GetShippingaddressCount()
         {
-            return jxOrder.shippingaddress.Count;
+            return jxOrder.shippingaddress?.Count ?? 0;
         }
         public jPrjAddress Shippingaddress(int Ind)
         {
@@ -198,7 +199,7 @@ namespace TaldaLin
 
         public int GetWarningsCount()
         {
-            return jxOrder.warnings.Count;
+            return jxOrder.warnings?.Count ?? 0;
         }
         public B2BWarning GetWarnings(int ind)
         {

@@ -86,7 +86,7 @@ namespace DalleLor.Converters
                 case TipiMisura.CubicInches: return InchConverter.ToStringP(frommm3ToCubicInches(misura), ndecimals);
                 case TipiMisura.Pounds: return InchConverter.ToStringP(fromKgToPound(misura), ndecimals);
                 case TipiMisura.Kilograms: return InchConverter.ToStringP(misura, ndecimals);
-                case TipiMisura.CubicMeters: return InchConverter.ToStringP(misura, ndecimals);
+                case TipiMisura.CubicMeters: return InchConverter.ToStringP(misura / 1000000000.0, ndecimals);
                 default: retRes = InchConverter.ToStringP(misura, ndecimals); break;
             }
             return retRes;

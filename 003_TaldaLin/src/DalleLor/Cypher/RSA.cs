@@ -23,7 +23,7 @@ namespace DalleLor.Cypher
                     return "";
                 // Provider type 1 selects the RSA full provider, which accepts the CSP blob format
                 // that ImportCspBlob reads below.
-                RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048, new CspParameters() { ProviderType = 1 }) ;
+                using RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048, new CspParameters() { ProviderType = 1 }) ;
                 rsa.ImportCspBlob(Convert.FromBase64String(publicKey));
                 // PKCS#1 v1.5 padding is used because the flag is false; with a 2048-bit key the
                 // UTF-8 data can be at most 245 bytes or Encrypt throws.
@@ -51,7 +51,7 @@ namespace DalleLor.Cypher
                 // output for empty data.
                 if (string.IsNullOrEmpty(data))
                     return "";
-                RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048, new CspParameters() { ProviderType = 1 });
+                using RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048, new CspParameters() { ProviderType = 1 });
                 rsa.ImportCspBlob(Convert.FromBase64String(privateKey));
                 byte[] output = rsa.Decrypt(Convert.FromBase64String(data), false);
                 return Encoding.UTF8.GetString(output,0,output.Length);
@@ -78,7 +78,7 @@ namespace DalleLor.Cypher
                     return "";
                 // The 1024 size is replaced by whatever key FromXmlString loads; padding limits
                 // then follow that key's modulus.
-                RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(1024);
+                using RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(1024);
                 rsa.FromXmlString(publicKey);
                 byte[] encryptedData = Encoding.UTF8.GetBytes(data);
                 encryptedData = rsa.Encrypt(encryptedData, false);
@@ -102,7 +102,7 @@ namespace DalleLor.Cypher
             {
                 if (string.IsNullOrEmpty(data))
                     return "";
-                RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(1024);
+                using RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(1024);
                 rsa.FromXmlString(privKey);
                 byte[] descryptedData = Convert.FromBase64String(data);
                 descryptedData = rsa.Decrypt(descryptedData, false);
