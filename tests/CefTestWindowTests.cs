@@ -28,6 +28,8 @@ public class CefTestWindowTests
 
         public Window(string size = "640X480")
         {
+            // the window's members may be used only on its own thread, as under a debugger
+            Control.CheckForIllegalCrossThreadCalls = true;
             string pipe = "T" + Guid.NewGuid().ToString("N").Substring(0, 10);
             var server = new NamedPipeServerStream(pipe + "X", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
             ui = new Thread(() => {
@@ -49,7 +51,9 @@ public class CefTestWindowTests
         public string Send(string command)
         {
             commands.WriteLine(command);
-            return answers.ReadLine();
+            var answer = answers.ReadLineAsync();
+            Assert.True(answer.Wait(10000), "no answer to " + command);
+            return answer.Result;
         }
 
         public T OnUi<T>(Func<T> f) { return (T)Form.Invoke(f); }
@@ -75,6 +79,7 @@ public class CefTestWindowTests
 
         public void Dispose()
         {
+            Control.CheckForIllegalCrossThreadCalls = false;
             if (!ui.IsAlive) return;
             Task.Run(() => { try { while (FromWindow.ReadLine() != null) ToWindow.WriteLine("OK"); } catch (IOException) { } });
             Form.BeginInvoke(new Action(() => Form.Close()));

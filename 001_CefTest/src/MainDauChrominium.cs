@@ -140,6 +140,9 @@ namespace CefTest
                 while (this.running)
                 {
                     string receive = this.pipeReaderfromPro.ReadLine();
+                    // the parent has closed its end: no more commands can come
+                    if(receive == null)
+                        break;
                     if(receive.StartsWith("NAVIGA:"))
                     {
                         chromeBrowser.Load(receive.Substring(7));
@@ -151,9 +154,13 @@ namespace CefTest
                     }
                     if(receive.StartsWith("BRINGTOP:"))
                     {
-                        this.TopMost = true;
-                        BringToFront();
-                        this.TopMost = false;
+                        // the window is handled on its own thread, not on this task's
+                        BeginInvoke(new Action(() =>
+                        {
+                            this.TopMost = true;
+                            BringToFront();
+                            this.TopMost = false;
+                        }));
                     }
                     else if(receive.StartsWith("CLOSEME:"))
                     {
@@ -162,8 +169,9 @@ namespace CefTest
 
                         this.goingToPro.Close();
                         this.fromPro.Close();
-                        Close();
-                        
+                        BeginInvoke(new Action(Close));
+                        // the pipes are closed: no answer
+                        break;
                     }
                     else if(receive.StartsWith("CUSTOMCLOSE:"))
                     {
@@ -196,9 +204,13 @@ namespace CefTest
             }
             else
             {
-                this.pipeWriterToPro.WriteLine("DAU:DOWNLOAD:"+percorso);
-                this.pipeWriterToPro.Flush();
-                string answer = this.pipeReaderToPro.ReadLine();
+                // one message and its answer at a time on the pipe, which the page also uses
+                lock (this.goingToPro)
+                {
+                    this.pipeWriterToPro.WriteLine("DAU:DOWNLOAD:"+percorso);
+                    this.pipeWriterToPro.Flush();
+                    string answer = this.pipeReaderToPro.ReadLine();
+                }
             }
         }
 
@@ -216,9 +228,12 @@ namespace CefTest
             {
                 if (this.goingToPro.IsConnected)
                 {
-                    this.pipeWriterToPro.WriteLine("DAU:CLOSING");
-                    this.pipeWriterToPro.Flush();
-                    string answer = this.pipeReaderToPro.ReadLine();
+                    lock (this.goingToPro)
+                    {
+                        this.pipeWriterToPro.WriteLine("DAU:CLOSING");
+                        this.pipeWriterToPro.Flush();
+                        string answer = this.pipeReaderToPro.ReadLine();
+                    }
                 }
                 this.goingToPro.Close();
             }
@@ -268,12 +283,15 @@ namespace CefTest
             {
                 if (this.pipeServerFromPro != null && this.pipeServerFromPro.IsConnected)
                 {
-                    this.pipeWriterFromPro.WriteLine(msg.Replace("\n", "\x02"));
-                    this.pipeWriterFromPro.Flush();
-                    string answer = this.pipeReaderFromPro.ReadLine();
-                    if (!string.IsNullOrEmpty(answer))
+                    lock (this.pipeServerFromPro)
                     {
-                        return answer;
+                        this.pipeWriterFromPro.WriteLine(msg.Replace("\n", "\x02"));
+                        this.pipeWriterFromPro.Flush();
+                        string answer = this.pipeReaderFromPro.ReadLine();
+                        if (!string.IsNullOrEmpty(answer))
+                        {
+                            return answer;
+                        }
                     }
                 }
 
