@@ -37,7 +37,7 @@ public class BrowserControlTests
         browser.Url = new Uri("http://example.test/c.html");
         browser.Refresh();
         Assert.Equal(new[] { "http://example.test/b.html", "http://example.test/c.html", "http://example.test/c.html" }, completed);
-        Assert.Throws<ArgumentNullException>(() => new dHtmlChrome().Url);
+        Assert.Null(new dHtmlChrome().Url);
     }
 
     [Fact]

@@ -91,8 +91,8 @@ namespace BriveVik
         public System.Uri Url
         {
             // Before any page has loaded, Address may be null or not an absolute URI, and then the
-            // Uri constructor throws.
-            get { return new System.Uri(WB.Address); }
+            // Url is null.
+            get { System.Uri u; return System.Uri.TryCreate(WB.Address, UriKind.Absolute, out u) ? u : null; }
             set
             {
                 try
