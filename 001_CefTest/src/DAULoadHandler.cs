@@ -10,7 +10,7 @@ namespace CefTest
     {
         private mainDauChrominium form;
 
-        public DAULoadHandler(int HTMLAutoOverflow, mainDauChrominium form)
+        public DAULoadHandler(mainDauChrominium form)
         {
             this.form = form;
         }

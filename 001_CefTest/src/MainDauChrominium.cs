@@ -117,7 +117,7 @@ namespace CefTest
             chromeBrowser.Dock = DockStyle.Fill;
 
             chromeBrowser.KeyboardHandler = new DauKeyboardHandle();
-            chromeBrowser.LoadHandler = new DAULoadHandler(this.HTMLAutoOverflow, this);
+            chromeBrowser.LoadHandler = new DAULoadHandler(this);
             chromeBrowser.DownloadHandler = new DownloadHandler(this);
             chromeBrowser.IsBrowserInitializedChanged += handleInit;
 
@@ -181,8 +181,8 @@ namespace CefTest
                     {
                         try
                         {
-                            var bytesToReceive = receive.Substring(11).Split('\t');
-                            this.HTMLAutoOverflow = Int32.Parse(bytesToReceive[0].Split('X')[2]);
+                            var resolution = receive.Substring(11).Split('\t');
+                            this.HTMLAutoOverflow = Int32.Parse(resolution[0].Split('X')[2]);
                             if(this.HTMLAutoOverflow == 1)
                             {
                                 chromeBrowser.GetMainFrame().EvaluateScriptAsync("document.body.style.overflow = 'auto'", "about:blank", 1);
@@ -199,17 +199,14 @@ namespace CefTest
 
         public void sendDownloadUltimated(string percorso)
         {
-            if (this.goingToPro == null || !this.goingToPro.IsConnected)
-            {
-            }
-            else
+            if (this.goingToPro != null && this.goingToPro.IsConnected)
             {
                 // one message and its answer at a time on the pipe, which the page also uses
                 lock (this.goingToPro)
                 {
                     this.pipeWriterToPro.WriteLine("DAU:DOWNLOAD:"+percorso);
                     this.pipeWriterToPro.Flush();
-                    string answer = this.pipeReaderToPro.ReadLine();
+                    this.pipeReaderToPro.ReadLine();
                 }
             }
         }
@@ -232,7 +229,7 @@ namespace CefTest
                     {
                         this.pipeWriterToPro.WriteLine("DAU:CLOSING");
                         this.pipeWriterToPro.Flush();
-                        string answer = this.pipeReaderToPro.ReadLine();
+                        this.pipeReaderToPro.ReadLine();
                     }
                 }
                 this.goingToPro.Close();
@@ -268,26 +265,26 @@ namespace CefTest
         // classe accessibile in JS con oggetto external2
         public class DauChromeObject
         {
-            private NamedPipeServerStream pipeServerFromPro;
-            private StreamReader pipeReaderFromPro;
-            private StreamWriter pipeWriterFromPro;
+            private NamedPipeServerStream pipeServerToPro;
+            private StreamReader pipeReaderToPro;
+            private StreamWriter pipeWriterToPro;
 
             public DauChromeObject(NamedPipeServerStream _pipeServer, StreamReader _pipeReader, StreamWriter _pipeWriter)
             {
-                this.pipeServerFromPro = _pipeServer;
-                this.pipeReaderFromPro = _pipeReader;
-                this.pipeWriterFromPro = _pipeWriter;
+                this.pipeServerToPro = _pipeServer;
+                this.pipeReaderToPro = _pipeReader;
+                this.pipeWriterToPro = _pipeWriter;
             }
 
             public string Comunica(string msg)
             {
-                if (this.pipeServerFromPro != null && this.pipeServerFromPro.IsConnected)
+                if (this.pipeServerToPro != null && this.pipeServerToPro.IsConnected)
                 {
-                    lock (this.pipeServerFromPro)
+                    lock (this.pipeServerToPro)
                     {
-                        this.pipeWriterFromPro.WriteLine(msg.Replace("\n", "\x02"));
-                        this.pipeWriterFromPro.Flush();
-                        string answer = this.pipeReaderFromPro.ReadLine();
+                        this.pipeWriterToPro.WriteLine(msg.Replace("\n", "\x02"));
+                        this.pipeWriterToPro.Flush();
+                        string answer = this.pipeReaderToPro.ReadLine();
                         if (!string.IsNullOrEmpty(answer))
                         {
                             return answer;
