@@ -27,7 +27,7 @@ namespace DalleLor
             if (dec >=0)
             {
                 string p = (dec > 0) ? "0." + new String('#', dec) : "0";
-                return (v).ToString(p).Replace(',', '.');
+                return v.ToString(p).Replace(',', '.');
             }
             else
             {
@@ -72,15 +72,13 @@ namespace DalleLor
         }
         public static double roundresult(double x)
         {
-            double nplance = roundnum(x, 10);
-            return nplance;
+            return roundnum(x, 10);
         }
         public static double roundnum(double x, int p)
         {
-            double f = x;
             // One extra decimal is formatted before trailing zeros are stripped, so 0.1250000000
             // becomes "0.125".
-            string str2 = ToStringP(f,p+1);
+            string str2 = ToStringP(x,p+1);
             int expo = str2.IndexOf('e');
             if (expo==-1)
                 expo = str2.Length;
@@ -108,8 +106,7 @@ namespace DalleLor
         }
         private static string removeAt(string s, int i)
         {
-            s = s.Substring(0, i) + s.Substring(i + 1);
-            return s;
+            return s.Substring(0, i) + s.Substring(i + 1);
         }
         private static int digits_after_period(double x)
         {
@@ -159,7 +156,7 @@ namespace DalleLor
             // Negative lengths lose their sign from here on, so the fraction, feet and rest are
             // all magnitudes.
             double inchesFixed = roundresult(inches);  if (inches < 0) { inches = -inches;}
-            string inchesFraction = dec2frac(inches.ToString() ?? ""); 
+            string inchesFraction = dec2frac(inches.ToString()); 
             double numFeet = Math.Floor(inches / 12);
             double restInch = roundresult(inches - numFeet * 12);
             return new InchResult(inchesFixed.ToString(), inchesFraction, numFeet.ToString() + "' " + restInch.ToString() + "\"");

@@ -465,20 +465,19 @@ namespace LanraTo
 		/// <returns></returns>
 		public bool susegmento2(vec2 p, float eps = 0.01f)
 		{
-			vec2 max = p1;
 			vec2 min = p1;
-			// Despite their names, max takes the smaller coordinates and min the larger; the test
-			// is a box with eps margin.
-			if (max.x > p2.x)
-				max.x = p2.x;
-			if (min.x < p2.x)
+			vec2 max = p1;
+			// The box of the two ends, with eps margin.
+			if (min.x > p2.x)
 				min.x = p2.x;
-			if (max.y > p2.y)
-				max.y = p2.y;
-			if (min.y < p2.y)
+			if (max.x < p2.x)
+				max.x = p2.x;
+			if (min.y > p2.y)
 				min.y = p2.y;
+			if (max.y < p2.y)
+				max.y = p2.y;
 			
-			if (p.x >= max.x - eps && p.y >= max.y - eps && p.x <= min.x + eps && p.y <= min.y + eps)
+			if (p.x >= min.x - eps && p.y >= min.y - eps && p.x <= max.x + eps && p.y <= max.y + eps)
 				return true;
 			
 			return false;
@@ -498,8 +497,8 @@ namespace LanraTo
 			vec2 aux = p - p1;
 			// The sign is positive when p is on the p1→p2 side of p1, so points before p1 come out
 			// negative.
-			float pipita1 = -a * (aux.y) + b * (aux.x);
-			if ((pipita1 < 0)) 
+			float along = -a * (aux.y) + b * (aux.x);
+			if ((along < 0)) 
 				len = -len;
 			return len;
 		}
@@ -622,8 +621,8 @@ namespace LanraTo
 				p = proietta(p);
 			float len = p2.distanza(p);
 			vec2 aux = p - p2;
-			float pipita1 = -a * (aux.y) + b * (aux.x);
-			if ((pipita1 < 0)) 
+			float along = -a * (aux.y) + b * (aux.x);
+			if ((along < 0)) 
 				len = -len;
 			return  len;
 		} 

@@ -45,8 +45,7 @@ namespace LanraTo {
 			int n = alis.Length;
 			int fillet = 0;
 
-			vFace0 xp = ff.f;
-			vFace0 p = xp;
+			vFace0 p = ff.f;
 			// Each case advances j past the arguments it consumed; the loop's own increment moves
 			// past the command token itself.
 			for (j = 0; j < n; j++) {
@@ -61,7 +60,7 @@ namespace LanraTo {
 						// few remain.
 						if (j + 6 < n) {
 							fillet = alis[j].Mid(2,-1).ToInt();
-							p.add((vFace0.arc(alis[j + 1].Calcola(), alis[j + 2].Calcola(), alis[j + 3].Calcola(), alis[j + 4].Calcola(), alis[j + 5].Calcola(), alis[j + 6].Calcola(), fillet)));
+							p.add(vFace0.arc(alis[j + 1].Calcola(), alis[j + 2].Calcola(), alis[j + 3].Calcola(), alis[j + 4].Calcola(), alis[j + 5].Calcola(), alis[j + 6].Calcola(), fillet));
 						}
 						j += 6;
 						break;
@@ -70,7 +69,7 @@ namespace LanraTo {
 							fillet = alis[j].Mid(2, -1).ToInt();
 							// A circle with no segment count gets 16 segments.
 							if (fillet == 0) fillet = 16;
-							p.add((vFace0.circle(new vec2(alis[j + 1].Calcola(), alis[j + 2].Calcola()), alis[j + 3].Calcola(), fillet)));
+							p.add(vFace0.circle(new vec2(alis[j + 1].Calcola(), alis[j + 2].Calcola()), alis[j + 3].Calcola(), fillet));
 							j += 3;
 						}
 						break;
@@ -117,9 +116,9 @@ namespace LanraTo {
 							// after the letter rounds the corners.
 							fillet = alis[j].Mid(2, -1).ToInt();
 							if (fillet == 0) {
-								p.add((vFace0.rect(alis[j + 1].Calcola(), alis[j + 2].Calcola(), alis[j + 3].Calcola(), alis[j + 4].Calcola())));
+								p.add(vFace0.rect(alis[j + 1].Calcola(), alis[j + 2].Calcola(), alis[j + 3].Calcola(), alis[j + 4].Calcola()));
 							} else {
-								p.add((vFace0.FacciaStondata(alis[j + 1].Calcola(), alis[j + 2].Calcola(), alis[j + 3].Calcola(), alis[j + 4].Calcola(), fillet)));
+								p.add(vFace0.FacciaStondata(alis[j + 1].Calcola(), alis[j + 2].Calcola(), alis[j + 3].Calcola(), alis[j + 4].Calcola(), fillet));
 							}
 							j += 4;
 						}
@@ -129,7 +128,7 @@ namespace LanraTo {
 							int fil = alis[j].Mid(2, -1).ToInt();
 							// Counts outside 5..20 fall back to 5.
 							if (fil < 5 || fil > 20) fil = 5;
-							p.add((vFace0.round(new vec2(alis[j + 1].Calcola(), alis[j + 2].Calcola()), new vec2(alis[j + 3].Calcola(), alis[j + 4].Calcola()), new vec2(alis[j + 5].Calcola(), alis[j + 6].Calcola()), fil)));
+							p.add(vFace0.round(new vec2(alis[j + 1].Calcola(), alis[j + 2].Calcola()), new vec2(alis[j + 3].Calcola(), alis[j + 4].Calcola()), new vec2(alis[j + 5].Calcola(), alis[j + 6].Calcola()), fil));
 							j += 6;
 						}
 						break;
@@ -221,7 +220,6 @@ namespace LanraTo {
 		/// </summary>
 		public static vFace1 CreateFromFont(char ff, System.Drawing.FontFamily fam, float scala) {
 			vFace1 ret = new vFace1();
-			string s = ff.ToString();
 			using var pp = new GraphicsPath();
 			using var sf = new System.Drawing.StringFormat();
 			pp.AddString(ff.ToString(), fam, 0, scala, new System.Drawing.Point(0, 0), sf);
@@ -416,7 +414,7 @@ namespace LanraTo {
 		public static double CalcolaD(this string valore) {
 			if (string.IsNullOrEmpty(valore))
 				return 0.0;
-			return (double)drCalcola(valore + "\0");
+			return drCalcola(valore + "\0");
 		}
 
 		[DllImport(DRENGINE, CallingConvention = CallingConvention.Cdecl)]
@@ -579,7 +577,7 @@ namespace LanraTo {
 
 				sb.AppendLine("# nf={0}".DFormat(ntr));
 				for (int j = 0; j < ntr; j++) {
-					// Indices are written 1-based, as the "v"/"f" text format expects, while the
+					// Indices are written 1-based, as the OBJ format expects, while the
 					// engine uses 0-based indices.
 					sb.AppendLine("f {0} {1} {2}".DFormat(ii[j * 3 + 0] + 1, ii[j * 3 + 1] + 1, ii[j * 3 + 2] + 1));
 				}

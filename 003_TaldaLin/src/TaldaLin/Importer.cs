@@ -107,7 +107,7 @@ namespace TaldaLin
                     case "shopdes":
                         {
                             string s = key + ":" + pr[key]?.ToString() + Environment.NewLine;
-                            sb.Append(s.ToString());
+                            sb.Append(s);
                         }
                         break;
 
@@ -127,7 +127,7 @@ namespace TaldaLin
                                     if (first.ContainsKey("catalog"))
                                     {
                                         string s1 = "catalog:" + first["catalog"]?.ToString() + Environment.NewLine;
-                                        sb.Append(s1.ToString());
+                                        sb.Append(s1);
                                     }
 
                                     var m = first["models"] as List<object>;
@@ -137,17 +137,17 @@ namespace TaldaLin
                                         if (mm.ContainsKey("cmodel"))
                                         {
                                             string s1 = "cmodel:" + mm["cmodel"]?.ToString() + Environment.NewLine;
-                                            sb.Append(s1.ToString());
+                                            sb.Append(s1);
                                         }
                                         if (mm.ContainsKey("cod"))
                                         {
                                             string s1 = "cod:" + mm["cod"]?.ToString() + Environment.NewLine;
-                                            sb.Append(s1.ToString());
+                                            sb.Append(s1);
                                         }
                                         if (mm.ContainsKey("header"))
                                         {
                                             string s1 = "header:" + mm["header"]?.ToString() + Environment.NewLine;
-                                            sb.Append(s1.ToString());
+                                            sb.Append(s1);
                                         }
 
                                     }
@@ -162,7 +162,7 @@ namespace TaldaLin
                             {
                                 // A delivery object without "cod" throws KeyNotFoundException.
                                 string s1 = "deliverycod:" + d["cod"]?.ToString() + Environment.NewLine;
-                                sb.Append(s1.ToString());
+                                sb.Append(s1);
 
                             }
                         }
@@ -175,7 +175,6 @@ namespace TaldaLin
                                 string s = "";
                                 foreach (object warn in warnings)
                                 {
-                                    StringBuilder w = new StringBuilder();
                                     var x = warn as Dictionary<string, object>;
                                     // Level "0" marks a critical warning, anything else a plain
                                     // one; each warning ends with a tab, so the line carries a
@@ -189,7 +188,7 @@ namespace TaldaLin
                                         s += x["description"]?.ToString() + " (Warning)" + "\t";
                                     }
                                 }
-                                sb.Append("Warnings:" + s.ToString() + Environment.NewLine);
+                                sb.Append("Warnings:" + s + Environment.NewLine);
                             }
                         }
                         break;
@@ -197,9 +196,7 @@ namespace TaldaLin
 
             }
             // One header per call, keyed "1".
-            int n = 0;
-            n++;
-            _head.Add(n.ToString(), sb.ToString());
+            _head.Add("1", sb.ToString());
         }
 
         /// <summary>
@@ -224,7 +221,7 @@ namespace TaldaLin
                             if (!k.StartsWith("eval3dris") && !k.StartsWith("job") && !k.StartsWith("erp"))
                             {
                                 string s = k + ":" + r[k]?.ToString() + Environment.NewLine;
-                                sb.Append(s.ToString());
+                                sb.Append(s);
                             }
                         }
                         n++;

@@ -102,15 +102,13 @@ namespace TaldaLin
             // A null, empty or blank prefix matches any name, so it just reports whether the
             // collection is non-empty.
             if (string.IsNullOrEmpty(s)) return cc.Keys.Count > 0;
-            int c = 0;
-            c = cc.Keys.Where(x => x.StartsWith(s)).Count();
-            return c != 0;
+            return cc.Keys.Where(x => x.StartsWith(s)).Count() != 0;
         }
 
         public string Dump()
         {
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            bool first = false; ;
+            bool first = false;
             foreach (var kv in cc.OrderBy(x => x.Key))
             {
                 // The newline goes between lines, so there is no trailing newline.
@@ -121,8 +119,7 @@ namespace TaldaLin
                 sb.Append('=');
                 sb.Append(kv.Value);
             }
-            var v = sb.ToString();
-            return v;
+            return sb.ToString();
         }
 
 

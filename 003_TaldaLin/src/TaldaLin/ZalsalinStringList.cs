@@ -9,19 +9,19 @@ namespace TaldaLin
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
     public class ZalsalinStringList
     {
-        private List<string> sb = null;
+        private List<string> items = null;
         public ZalsalinStringList()
         {
-            sb = new List<string>();
+            items = new List<string>();
         }
 
         public void Azzera()
         {
-            sb.Clear();
+            items.Clear();
         }
         public void Add(string s)
         {
-            sb.Add(s);
+            items.Add(s);
         }
         /// <summary>
         /// Only the first character of sp is the separator; null or empty falls back to tab, so ";
@@ -29,13 +29,13 @@ namespace TaldaLin
         /// </summary>
         public string Get(string sp)
         {
-            char s = '\t';
+            char separator = '\t';
 
             if (!String.IsNullOrEmpty(sp))
             {
-                s = sp[0];
+                separator = sp[0];
             }
-            return B.Join(sb.ToArray(), s);
+            return B.Join(items.ToArray(), separator);
         }
 
     }

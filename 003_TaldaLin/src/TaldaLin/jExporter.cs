@@ -377,7 +377,7 @@ namespace TaldaLin {
         public DalleLor.DataStructures.myJxEnvWall CreateEnvWall() {
             DalleLor.DataStructures.myJxEnvWall MyWall = new DalleLor.DataStructures.myJxEnvWall();
             // Sets the underlying field directly because the GUID property cannot be assigned.
-            MyWall._GUID = 0; //WARNING: Read-only property GUID
+            MyWall._GUID = 0;
             return (MyWall);
         }
         public void AddWall(DalleLor.DataStructures.myJxEnvWall MyEnvWall, DalleLor.DataStructures.jTreeWall MyWall) {
@@ -452,7 +452,7 @@ namespace TaldaLin {
 
             string MyDataSource = "";
             string MyUserID = "";
-            string MyPassoword = "";
+            string MyPassword = "";
             // Used when OpenCommand has no INITIAL CATALOG entry.
             string MyCatalog = "ECADMASTER";  //INITIAL CATALOG
 
@@ -470,7 +470,7 @@ namespace TaldaLin {
                         MyUserID = B.Ex(OpenCommanditems[i], '=', 2);
                         break;
                     case "PASSWORD":
-                        MyPassoword = B.Ex(OpenCommanditems[i], '=', 2);
+                        MyPassword = B.Ex(OpenCommanditems[i], '=', 2);
                         break;
                     case "INITIAL CATALOG":
                         MyCatalog = B.Ex(OpenCommanditems[i], '=', 2);
@@ -482,7 +482,7 @@ namespace TaldaLin {
 
             if (MyUserID == "") return false;
 
-            if (MyPassoword == "") return false;
+            if (MyPassword == "") return false;
 
             List<dynamic> MyDati = new List<dynamic>();
 
@@ -491,7 +491,7 @@ namespace TaldaLin {
                 using (DauMSSQLConn dbConnection = new DauMSSQLConn())
                 {
                     //Execute query
-                    dbConnection.Open(MyDataSource, MyCatalog, MyUserID, MyPassoword);
+                    dbConnection.Open(MyDataSource, MyCatalog, MyUserID, MyPassword);
 
                     object[] myParams = new object[0];
 

@@ -43,8 +43,7 @@ namespace TaldaLin
             // without a value, gives "".
             string oJson = JsonConvert.SerializeObject(jxOrder.customerFields);
             ExpandoObject MyCustomerFields = JsonConvert.DeserializeObject<ExpandoObject>(oJson);
-            string filedValue = MyCustomerFields?.FirstOrDefault(x => x.Key == fieldName).Value?.ToString() ?? "";
-            return filedValue;
+            return MyCustomerFields?.FirstOrDefault(x => x.Key == fieldName).Value?.ToString() ?? "";
         }
         public int GetHistoryCount()
         {

@@ -6,15 +6,14 @@ namespace DalleLor.Converters
     {
         public static double fromPoundToKG(double value)
         {
-            // This factor is pounds per kilogram, so dividing turns pounds into kilograms: 10 lb
-            // gives about 4.536 kg.
-            double Pound_To_Kilogram = 2.204623;
-            return value / Pound_To_Kilogram;
+            // 10 lb gives about 4.536 kg.
+            double Kilogram_To_Pound = 2.204623;
+            return value / Kilogram_To_Pound;
         }
         public static double fromKgToPound(double value)
         {
-            double Pound_To_Kilogram = 2.204623;
-            return value * Pound_To_Kilogram;
+            double Kilogram_To_Pound = 2.204623;
+            return value * Kilogram_To_Pound;
         }
         public static double fromCubicInchesTomm2(double value)
         {

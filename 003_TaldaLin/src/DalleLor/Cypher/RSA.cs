@@ -104,9 +104,9 @@ namespace DalleLor.Cypher
                     return "";
                 using RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(1024);
                 rsa.FromXmlString(privKey);
-                byte[] descryptedData = Convert.FromBase64String(data);
-                descryptedData = rsa.Decrypt(descryptedData, false);
-                return Encoding.UTF8.GetString(descryptedData,0,descryptedData.Length);
+                byte[] decryptedData = Convert.FromBase64String(data);
+                decryptedData = rsa.Decrypt(decryptedData, false);
+                return Encoding.UTF8.GetString(decryptedData,0,decryptedData.Length);
             }
             catch (Exception ex)
             {

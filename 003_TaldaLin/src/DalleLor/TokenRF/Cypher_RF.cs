@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 
 namespace DalleLor.TokenRF
 {
@@ -22,28 +21,26 @@ namespace DalleLor.TokenRF
 
             // This is local time with its offset ("K"), not UTC despite the field name.
             string dateTimeUTC = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ssK");
-            DateTime ciao = DateTime.Now;
 
             // Any period in the formatted time becomes a colon, so the stamp keeps one separator
             // shape.
             dateTimeUTC = dateTimeUTC.Replace(".", ":");
-            SoftwareTokeRF part2 = new SoftwareTokeRF(internalPassword, dateTimeUTC,mail);
+            SoftwareTokeRF token = new SoftwareTokeRF(internalPassword, dateTimeUTC,mail);
 
             // The JSON of the token must fit a single RSA block, so long passwords or mails make
             // Encrypt throw.
-            encripted = Cypher.RSA.Encrypt(renderFarmKey, C2Json.ToJSON(part2));
+            encripted = Cypher.RSA.Encrypt(renderFarmKey, C2Json.ToJSON(token));
             this.serverAddr = serverAddr;
         }
 
         public SoftwareTokeRF decrypt(string publicKey)
         {
-            string descrypted = Cypher.RSA.Decrypt(publicKey, encripted);
+            string decrypted = Cypher.RSA.Decrypt(publicKey, encripted);
             // Decrypt returns an empty string for empty input, which here yields null rather than
             // a token.
-            if (!String.IsNullOrEmpty(descrypted))
+            if (!String.IsNullOrEmpty(decrypted))
             {
-                SoftwareTokeRF tok = C2Json.ToObject<SoftwareTokeRF>(descrypted);
-                return tok;
+                return C2Json.ToObject<SoftwareTokeRF>(decrypted);
             }
             return null;
 
@@ -59,7 +56,7 @@ namespace DalleLor.TokenRF
         {
             //timestamp in checksum
             internalPassword = _internalPassword;
-            dateTimeUTC = timeNow.ToString(CultureInfo.InvariantCulture);
+            dateTimeUTC = timeNow;
             mail = _mail;
         }
         /// <summary>
