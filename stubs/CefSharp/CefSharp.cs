@@ -1,5 +1,5 @@
 // Stand-in for CefSharp and CefSharp.WinForms: no renderer and no JavaScript engine, only the
-// members that 002_BriveVik and 001_CefTest call, under the package's names and signatures.
+// members that BriveVik and CefTest call, under the package's names and signatures.
 // The browser shows the address it is at, keeps its history, ends each load with FrameLoadEnd
 // and the load handler's load-end call, treats a file:// address that is not a .htm/.html page
 // as a download, accepts scripts without running them and keeps registered objects reachable.

@@ -1,5 +1,5 @@
 // Stand-in for the outside fastJSON library: only the two reflection delegates that
-// 003_TaldaLin/src/fastJSON/fastJSON.cs names.
+// TaldaLin/src/fastJSON/fastJSON.cs names.
 namespace fastJSON
 {
 	public sealed class Reflection

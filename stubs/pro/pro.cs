@@ -1,4 +1,4 @@
-// Stand-in for the parent program ("pro") that drives the 001_CefTest window over two named pipes:
+// Stand-in for the parent program ("pro") that drives the CefTest window over two named pipes:
 // it creates the pipe server PIPE + "X", starts CefTest.exe with PIPE, a cache folder, a title and
 // a size, connects to PIPE, sends each line typed on its standard input as a command and prints
 // the answer, and prints each line the window sends (answering each with "OK").
