@@ -4,27 +4,26 @@ namespace DalleLor.Converters
 {
     public static class Zalsalin_Converters
     {
+        const double Kilogram_To_Pound = 2.204623;
+        const double Cubic_Inch_To_Cubic_Millimeter = 16387.064;
+
         public static double fromPoundToKG(double value)
         {
             // 10 lb gives about 4.536 kg.
-            double Kilogram_To_Pound = 2.204623;
             return value / Kilogram_To_Pound;
         }
         public static double fromKgToPound(double value)
         {
-            double Kilogram_To_Pound = 2.204623;
             return value * Kilogram_To_Pound;
         }
         public static double fromCubicInchesTomm2(double value)
         {
             /* Pollici cubi a mm cubi ***************************************/
-            double Cubic_Inch_To_Cubic_Millimeter = 16387.064;
             return value * Cubic_Inch_To_Cubic_Millimeter;
         }
         public static double frommm3ToCubicInches(double value)
         {
          /* millimetri cubi a pollici cubi ***************************************/
-            double Cubic_Inch_To_Cubic_Millimeter = 16387.064;
             return value / Cubic_Inch_To_Cubic_Millimeter;
         }
 
