@@ -53,7 +53,7 @@ static class Pro
 			if (answer == null) break; // CLOSEME: closes the pipes without an answer
 			Console.WriteLine("answer: " + answer);
 		}
-		window.WaitForExit();
+		Thread.Sleep(Timeout.Infinite); // the Exited handler ends the program
 		return 0;
 	}
 }
